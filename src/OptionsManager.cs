@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the checkboxes from the saved settings and moves the login and logout buttons to match the
+/// Facebook session. y 5000 hides a button off screen.
+/// </summary>
+public class OptionsManager : MonoBehaviour {
+
+    private bool showLogout = false;
+
+	// Use this for initialization
+	void Start () {
+
+        AdMobPlugin.HideBannerView();
+
+        GameObject musicBox = GameObject.Find("check-music") as GameObject;
+        GameObject soundBox = GameObject.Find("check-sound") as GameObject;
+        GameObject vibrationBox = GameObject.Find("check-vibration") as GameObject;
+
+        musicBox.renderer.enabled     = GameState.Instance.getMusicState();
+        soundBox.renderer.enabled     = GameState.Instance.getSoundState();
+        vibrationBox.renderer.enabled = GameState.Instance.getVibrationState();
+
+        if(FB.IsLoggedIn) {
+            GameObject.Find("login-fb").transform.position = new Vector2(0f, 5000f);
+            GameObject.Find("logout-fb").transform.position = new Vector2(0f, -1f);
+        }
+        else {
+
+            GameObject.Find("login-fb").transform.position = new Vector2(0f, -1f);
+            GameObject.Find("logout-fb").transform.position = new Vector2(0f, 5000f);
+        }   
+
+
+        
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+        // This catches a login that finishes after Start. showLogout stops it repeating, so after
+        // one swap only Start or an Options tap moves the buttons.
+        if(FB.IsLoggedIn && !showLogout) {
+
+            GameObject.Find("login-fb").transform.position = new Vector2(0f, 5000f);
+            GameObject.Find("logout-fb").transform.position = new Vector2(0f, -1f);
+
+            showLogout = true;
+        }
+
+        if(Input.GetKeyDown(KeyCode.Escape)) {
+            GameState.Instance.loadLevel(Scenes.MainMenu.ToString());
+        }
+    }
+}
