@@ -125,11 +125,44 @@ public class SelectLevelGroup : MonoBehaviour {
 
 		private GameObject completeLevels;
 	
+		private Vector2 StartPos;
+
+		private float minMovement = 20;
+
+		private int SwipeID = -1;
+	
 		// Use this for initialization
 		void Start () {
 		
 				completeLevels = GameObject.Find("completeLevels");
 		
+		}
+
+		/// <summary>
+		/// Follows one finger as SelectLevel does. A mostly horizontal drag longer than a tap swipes.
+		/// </summary>
+		void Update ()
+		{
+				foreach (Touch touch in Input.touches)
+				{
+						if(touch.phase == TouchPhase.Began && SwipeID == -1)
+						{
+								SwipeID = touch.fingerId;
+								StartPos = touch.position;
+						}
+						else if(touch.fingerId == SwipeID && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
+						{
+								SwipeID = -1;
+								Vector2 SwipeVector = touch.position - StartPos;
+								if(SwipeVector.magnitude > minMovement && Mathf.Abs(SwipeVector.x) > Mathf.Abs(SwipeVector.y))
+								{
+										if(SwipeVector.x < 0)
+												OnSwipeLeft();
+										else
+												OnSwipeRight();
+								}
+						}
+				}
 		}
 
 		void OnSwipeLeft()
