@@ -95,7 +95,8 @@ public static class Program {
     }
 
     /// <summary>
-    /// One line: position, active, renderer shown, text and audio playing, where the object has them.
+    /// One line: position, active, renderer shown, text and audio playing, where the object has them,
+    /// then its children's renderers (a level button's lock and stars).
     /// </summary>
     public static string show(string name) {
 
@@ -104,9 +105,14 @@ public static class Program {
             return name + ": not in the scene";
         }
         Vector3 p = go.transform.position;
-        return name + ": position (" + p.x + ", " + p.y + "), " + (go.activeInHierarchy ? "active" : "inactive")
+        string line = name + ": position (" + p.x + ", " + p.y + "), " + (go.activeInHierarchy ? "active" : "inactive")
             + (go.renderer == null ? "" : ", renderer " + (go.renderer.enabled ? "shown" : "hidden"))
             + (go.guiText == null ? "" : ", text \"" + go.guiText.text + "\"")
             + (go.audio == null ? "" : ", audio " + (go.audio.isPlaying ? "playing" : "stopped"));
+        for (int i = 0; i < go.transform.childCount; i++) {
+            Renderer child = go.transform.GetChild(i).renderer;
+            line += child == null ? "" : ", " + child.gameObject.name + " " + (child.enabled ? "shown" : "hidden");
+        }
+        return line;
     }
 }

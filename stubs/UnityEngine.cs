@@ -347,6 +347,10 @@ public class Transform : Component {
 
     public Transform FindChild(string name) => children.FirstOrDefault(c => c.gameObject.name == name);
 
+    public int childCount => children.Count;
+
+    public Transform GetChild(int index) => children[index];
+
     internal bool isUnder(Transform t) => this == t || (parent != null && parent.isUnder(t));
 }
 
