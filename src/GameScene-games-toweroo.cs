@@ -259,7 +259,7 @@ public class SelectWorld : MonoBehaviour {
 
 		void Update () 
 		{
-				if( Input.touchCount == 1 && !locked ) 
+				if( Input.touchCount == 1 && !locked && Input.GetTouch(0).phase == TouchPhase.Began ) 
 				{
 		
 						Vector3 pointerPosition = Camera.main.ScreenToWorldPoint( Input.GetTouch(0).position);

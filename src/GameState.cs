@@ -209,6 +209,7 @@ public class GameState : MonoBehaviour {
         tex.Apply();
 
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         var wwwForm = new WWWForm();
         wwwForm.AddBinaryData("image", screenshot, "levelcomplete.png");

@@ -3,14 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Each button carries this script, and the button is picked by its GameObject name. Touches are
-/// not filtered by phase, so a held touch fires on every frame.
+/// Each button carries this script, and the button is picked by its GameObject name. Only a touch
+/// in its Began phase counts, so a held touch fires once.
 /// </summary>
 public class LevelComplete : MonoBehaviour {
 
     void Update () {
 
-        if(Input.touchCount == 1) {
+        if(Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began) {
 
                 Vector3 wp = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
                 Vector2 touchPos = new Vector2(wp.x, wp.y);

@@ -18,8 +18,7 @@ public class LevelCompleteManager : MonoBehaviour {
 
         go = GameObject.Find("mainCamera");
         go.transform.position = new Vector3(0f, 0f, -10f);
-        // All-zero quaternion components, not Quaternion.identity.
-        go.transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+        go.transform.rotation = Quaternion.identity;
 
         if(!shown) {
 

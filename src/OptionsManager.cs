@@ -38,14 +38,17 @@ public class OptionsManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        // This catches a login that finishes after Start. showLogout stops it repeating, so after
-        // one swap only Start or an Options tap moves the buttons.
+        // This catches a login that finishes after Start. showLogout stops it repeating until a
+        // logout clears it, so a later login swaps the buttons again.
         if(FB.IsLoggedIn && !showLogout) {
 
             GameObject.Find("login-fb").transform.position = new Vector2(0f, 5000f);
             GameObject.Find("logout-fb").transform.position = new Vector2(0f, -1f);
 
             showLogout = true;
+        }
+        else if(!FB.IsLoggedIn) {
+            showLogout = false;
         }
 
         if(Input.GetKeyDown(KeyCode.Escape)) {

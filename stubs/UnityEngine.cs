@@ -203,8 +203,13 @@ public class Object {
 
     public string name;
 
+    /// <summary>
+    /// Removes a game object at the end of the frame; a texture holds no native memory here.
+    /// </summary>
     public static void Destroy(Object obj) {
-        UnityHost.destroy((GameObject)obj);
+        if (obj is GameObject go) {
+            UnityHost.destroy(go);
+        }
     }
 
     public static void DontDestroyOnLoad(Object target) {

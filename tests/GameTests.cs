@@ -314,9 +314,11 @@ public class GameTests {
         Assert.True(FB.IsLoggedIn);
         Assert.Empty(FB.requests);
 
-        touch(screenPoint("share-facebook"), TouchPhase.Began);
+        Vector3 share = screenPoint("share-facebook");
+        touch(share, TouchPhase.Began);
         Assert.Equal(5000f, find("share-facebook").transform.position.y);
-        UnityHost.frame();
+        touch(share, TouchPhase.Stationary);
+        touch(share, TouchPhase.Stationary);
         Assert.Equal("Level 1 completed!", FB.requests.Single().fields["message"]);
         Assert.Equal(-4f, find("share-facebook").transform.position.y);
     }
