@@ -117,7 +117,7 @@ public class GameState : MonoBehaviour {
 
         // This needs a "menu-wallpaper" object with an AudioSource in the current scene. Without
         // one, go is null and the call throws.
-        GameObject go = GameObject.Find("menu-wallpaper") as GameObject;
+        GameObject go = GameObject.Find("menu-wallpaper");
 
         if(GameState.Instance.getMusicState()) {
             go.audio.Play();
@@ -367,7 +367,7 @@ public class GameState : MonoBehaviour {
 
         updateGameData();
 
-        GameObject go = GameObject.Find("menu-wallpaper") as GameObject;
+        GameObject go = GameObject.Find("menu-wallpaper");
 
         if(value) {
             go.audio.Play();

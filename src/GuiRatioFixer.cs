@@ -9,7 +9,7 @@ public class GuiRatioFixer : MonoBehaviour {
 
     void Start () {
 
-        float orgRatio = (float)Screen.width / (float)Screen.height;
+        float orgRatio = (float)Screen.width / Screen.height;
 
         Vector3 scale = transform.localScale;
 

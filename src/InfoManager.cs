@@ -7,7 +7,7 @@ public class InfoManager : MonoBehaviour {
 
     void Start() {
 
-        GameObject go = GameObject.Find("menu-wallpaper") as GameObject;
+        GameObject go = GameObject.Find("menu-wallpaper");
 
         // The banner is shown by LevelCompleteManager, so screens that shouldn't show it hide it
         // explicitly.

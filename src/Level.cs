@@ -12,7 +12,7 @@ public class Level : MonoBehaviour {
 
     void Start () {
 
-        GameObject go = GameObject.Find("background") as GameObject;
+        GameObject go = GameObject.Find("background");
 
         AdMobPlugin.HideBannerView();
 

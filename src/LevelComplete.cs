@@ -31,7 +31,7 @@ public class LevelComplete : MonoBehaviour {
                     
                         if(FB.IsLoggedIn) {
 
-                            GameObject go = GameObject.Find("share-facebook") as GameObject;
+                            GameObject go = GameObject.Find("share-facebook");
                             // Moving to y 5000 hides the button off screen and keeps repeat taps
                             // from posting twice. The callbacks move it back to (0, -4).
                             go.transform.position = new Vector2(0f, 5000f);
@@ -93,12 +93,12 @@ public class LevelComplete : MonoBehaviour {
 
         if (!System.String.IsNullOrEmpty(result.Error)) {
            
-            GameObject go = GameObject.Find("share-facebook") as GameObject;
+            GameObject go = GameObject.Find("share-facebook");
             go.transform.position = new Vector2(0f, -4f);
         }
         else {
 
-            GameObject go = GameObject.Find("share-facebook") as GameObject;
+            GameObject go = GameObject.Find("share-facebook");
             go.transform.position = new Vector2(0f, -4f);
         }
     }
@@ -130,7 +130,7 @@ public class LevelComplete : MonoBehaviour {
 
     private void PostToWallCallback(FBResult response) {
 
-        GameObject go = GameObject.Find("share-facebook") as GameObject;
+        GameObject go = GameObject.Find("share-facebook");
         go.transform.position = new Vector2(0f, -4f);
     
     }

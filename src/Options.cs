@@ -12,7 +12,7 @@ public class Options : MonoBehaviour {
     // Use this for initialization
     void Start() {
 
-        GameObject go = GameObject.Find("menu-wallpaper") as GameObject;
+        GameObject go = GameObject.Find("menu-wallpaper");
 
         if(GameState.Instance.getMusicState()) {
             go.audio.Play();

@@ -13,9 +13,9 @@ public class OptionsManager : MonoBehaviour {
 
         AdMobPlugin.HideBannerView();
 
-        GameObject musicBox = GameObject.Find("check-music") as GameObject;
-        GameObject soundBox = GameObject.Find("check-sound") as GameObject;
-        GameObject vibrationBox = GameObject.Find("check-vibration") as GameObject;
+        GameObject musicBox = GameObject.Find("check-music");
+        GameObject soundBox = GameObject.Find("check-sound");
+        GameObject vibrationBox = GameObject.Find("check-vibration");
 
         musicBox.renderer.enabled     = GameState.Instance.getMusicState();
         soundBox.renderer.enabled     = GameState.Instance.getSoundState();
