@@ -15,8 +15,8 @@ public class GameState : MonoBehaviour {
 
     private int score = 0;
     private int lives = 3;
-    private bool gg = false;
-    private bool levleComplete = false;
+    private bool gameOver = false;
+    private bool levelComplete = false;
 
     private bool isInit = false;
     private bool shared = false;
@@ -285,11 +285,11 @@ public class GameState : MonoBehaviour {
     }
 
     public bool isGameOver() {
-        return gg;
+        return gameOver;
     }
 
     public void setGameOver(bool value) {
-        gg = value;
+        gameOver = value;
     }       
 
     public int getLives() {
@@ -315,18 +315,18 @@ public class GameState : MonoBehaviour {
 
         this.lives = 3;
         this.score = 0;
-        this.gg = false;
-        this.levleComplete = false;
+        this.gameOver = false;
+        this.levelComplete = false;
 
         loadLevel(activeLevel);
     }
 
     public bool isLevelComplete() { 
-        return levleComplete;
+        return levelComplete;
     }
 
     public void setLevelComplete(bool value) {
-        levleComplete = value;
+        levelComplete = value;
     }
 
     /// <summary>
@@ -335,8 +335,8 @@ public class GameState : MonoBehaviour {
     public void nextLevel() {
 
         this.lives = 3;
-        this.gg = false;
-        this.levleComplete = false;
+        this.gameOver = false;
+        this.levelComplete = false;
 
         loadLevel(activeLevel);
     }
@@ -347,8 +347,8 @@ public class GameState : MonoBehaviour {
     public void resetGame() {
 
         this.lives = 3;
-        this.gg = false;
-        this.levleComplete = false;
+        this.gameOver = false;
+        this.levelComplete = false;
     }
 
 
@@ -414,11 +414,11 @@ public class GameState : MonoBehaviour {
     public void saveRating(int idx, int lives) {
 
         // Move index down 1, since array is 0 based.
-        int tmp = idx - 1;
+        int index = idx - 1;
 
-        if(lives > gameDataModel.levels[tmp].rating) {
+        if(lives > gameDataModel.levels[index].rating) {
 
-            gameDataModel.levels[tmp].rating = lives;
+            gameDataModel.levels[index].rating = lives;
 
             updateGameData();
         }

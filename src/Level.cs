@@ -23,13 +23,13 @@ public class Level : MonoBehaviour {
             go.audio.Stop();
         }
 
-        GUIText gt = GameObject.Find("score").guiText;
+        GUIText scoreText = GameObject.Find("score").guiText;
 
-        gt.text = GameState.Instance.getScore().ToString();
+        scoreText.text = GameState.Instance.getScore().ToString();
 
-        GUIText gt_lvl = GameObject.Find("level").guiText;
+        GUIText levelText = GameObject.Find("level").guiText;
 
-        gt_lvl.text = "L" + levelIndex.ToString();
+        levelText.text = "L" + levelIndex.ToString();
 
     }
 
@@ -39,10 +39,10 @@ public class Level : MonoBehaviour {
         // while no wood crates remain.
         if(!shown) {
             if(!GameState.Instance.isGameOver()) {
-                GameObject[] go = GameObject.FindGameObjectsWithTag("WoodCrates");
+                GameObject[] woodCrates = GameObject.FindGameObjectsWithTag("WoodCrates");
                 // All wood crates are cleared, but the level only counts as won after every nuke
                 // crate has come to rest.
-                if(go.Length == 0) {
+                if(woodCrates.Length == 0) {
                     checkMovingObjects();
                 }
             }
@@ -92,11 +92,11 @@ public class Level : MonoBehaviour {
                 GameState.Instance.setLevelComplete(true);
 
                 // Show level complete menu.
-                GameObject gameOver = Resources.Load("pfLevelComplete") as GameObject;
+                GameObject levelCompleteMenu = Resources.Load("pfLevelComplete") as GameObject;
                 // This sets the sorting order on the loaded prefab asset itself, and the instance
                 // copies it.
-                gameOver.renderer.sortingOrder = 50;
-                Instantiate(gameOver, new Vector3(0, 0, 0), Quaternion.Euler(0f, 0f, 0f));
+                levelCompleteMenu.renderer.sortingOrder = 50;
+                Instantiate(levelCompleteMenu, new Vector3(0, 0, 0), Quaternion.Euler(0f, 0f, 0f));
             }
         }
     }

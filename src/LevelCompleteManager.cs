@@ -8,7 +8,7 @@ public class LevelCompleteManager : MonoBehaviour {
 
     GUIText bestScoreText;
     GUIText currentScore;
-    GameObject go;
+    GameObject mainCamera;
 
     private bool shown;
 
@@ -16,9 +16,9 @@ public class LevelCompleteManager : MonoBehaviour {
 
         AdMobPlugin.ShowBannerView();
 
-        go = GameObject.Find("mainCamera");
-        go.transform.position = new Vector3(0f, 0f, -10f);
-        go.transform.rotation = Quaternion.identity;
+        mainCamera = GameObject.Find("mainCamera");
+        mainCamera.transform.position = new Vector3(0f, 0f, -10f);
+        mainCamera.transform.rotation = Quaternion.identity;
 
         if(!shown) {
 
