@@ -96,7 +96,7 @@ public class Level : MonoBehaviour {
                 // This sets the sorting order on the loaded prefab asset itself, and the instance
                 // copies it.
                 levelCompleteMenu.renderer.sortingOrder = 50;
-                Instantiate(levelCompleteMenu, new Vector3(0, 0, 0), Quaternion.Euler(0f, 0f, 0f));
+                Instantiate(levelCompleteMenu, Vector3.zero, Quaternion.identity);
             }
         }
     }

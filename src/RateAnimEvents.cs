@@ -44,7 +44,6 @@ public class RateAnimEvents : MonoBehaviour {
         GameObject points = Resources.Load("Effects/pfBonusPoints") as GameObject;
         // Sets the sort order on the loaded prefab asset, and each instance copies it.
         points.renderer.sortingOrder = 55;
-        Vector3 pos = transform.position;
-        Instantiate(points, pos, Quaternion.Euler(0, 0, 0));
+        Instantiate(points, transform.position, Quaternion.identity);
     }
 }
